@@ -40,9 +40,7 @@ public class Fade : MonoBehaviour
 
                 // Cosine ease-in: the volume rises slowly at first, reaching targetVolume when
                 // delta is 1.
-                source.volume = Ease(delta) * targetVolume;
-                // The last frame can pass delta 1 slightly, so the final volume may overshoot the
-                // target a little before fading stops.
+                source.volume = Ease(Mathf.Clamp(delta, 0f, 1f)) * targetVolume;
                 if(delta > 1)
                 {
                     fadingIn = false;

@@ -71,6 +71,7 @@ public class PostProcessingControls : MonoBehaviour
                 {
                     bloom.threshold.SetValue(new UnityEngine.Rendering.NoInterpMinFloatParameter(0.3f, 0, true));
                     t = 1f;
+                    return;
                 }
 
                 bloom.threshold.SetValue(new UnityEngine.Rendering.NoInterpMinFloatParameter(0.3f + 0.7f * (float)(1 - r), 0, true));

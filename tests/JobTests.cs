@@ -223,6 +223,8 @@ public class JobTests
         }).ToList();
         var rise = thresholds.IndexOf(thresholds.Min());
         Assert.InRange(thresholds[0], 0.3f, 0.999f);
+        Assert.All(thresholds.Take(rise), v => Assert.True(v >= 0.3f));
+        Assert.Equal(0.3f, thresholds[rise - 1]);
         Assert.All(thresholds.Skip(rise).Take(55).Zip(thresholds.Skip(rise + 1)), p => Assert.True(p.First < p.Second));
         Assert.Equal(1, thresholds.Last());
         Assert.Contains("Thunder: plays in 1 s", output.ToString());
@@ -256,6 +258,8 @@ public class JobTests
         Assert.True(game.music.isPlaying);
         Assert.All(volumes.Zip(volumes.Skip(1)), p => Assert.True(p.First <= p.Second));
         Assert.InRange(volumes[60], 0.01f, 0.1f);
+        Assert.True(volumes.Max() <= 0.6f);
+        Assert.Equal(0.6f, volumes.Last());
     }
 
     [Fact]
