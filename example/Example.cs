@@ -246,7 +246,7 @@ public class Example
         System.Console.WriteLine($"Inventory: {string.Join(", ", spawners.Select(s => $"{s.type} {s.ui.GetCount()}"))}");
         System.Console.WriteLine($"Pot: {string.Join(", ", pot.consumed)}");
         System.Console.WriteLine($"Bloom threshold: {bloom.threshold.value:0.00}");
-        System.Console.WriteLine($"Music volume: {music.volume:0.00}");
+        System.Console.WriteLine(music.isPlaying ? $"Music: playing at volume {music.volume:0.00}" : "Music: silent");
         foreach (var layer in layers)
         {
             var position = layer.transform.position;
