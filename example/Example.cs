@@ -99,8 +99,9 @@ public class Example
         controls.thunder = Make("Thunder", controls.transform).AddComponent<AudioSource>();
         bloom = new Bloom();
         bloom.threshold.value = 1;
-        controls.gameObject.AddComponent<Volume>().sharedProfile = new VolumeProfile();
-        controls.GetComponent<Volume>().sharedProfile.components.Add(bloom);
+        var profile = new VolumeProfile();
+        profile.components.Add(bloom);
+        controls.gameObject.AddComponent<Volume>().sharedProfile = profile;
 
         music = Make("Music").AddComponent<AudioSource>();
         music.volume = 0.6f;
@@ -162,10 +163,9 @@ public class Example
         }
         else if (command == "pick" && Ingredient(argument, out type))
         {
-            var spawner = spawners[(int)type].transform;
-            if (spawner.childCount > 1)
+            if (Lies(type))
             {
-                spawner.GetChild(1).GetComponent<Food>().OnPointerClick(new PointerEventData());
+                spawners[(int)type].transform.GetChild(1).GetComponent<Food>().OnPointerClick(new PointerEventData());
             }
             else
             {
@@ -222,6 +222,11 @@ public class Example
         }
     }
 
+    /// <summary>
+    /// The spawner's first child is its own graphic; a second one is food lying there.
+    /// </summary>
+    public bool Lies(Ingredients type) => spawners[(int)type].transform.childCount > 1;
+
     static bool Ingredient(string name, out Ingredients type)
     {
         return System.Enum.TryParse(name, true, out type) && System.Enum.IsDefined(type);
@@ -241,7 +246,7 @@ public class Example
         {
             System.Console.WriteLine($"{bubble.name} asks for {bubble.type}");
         }
-        var lying = spawners.Where(s => s.transform.childCount > 1).Select(s => s.type);
+        var lying = spawners.Select(s => s.type).Where(Lies);
         System.Console.WriteLine($"Lying: {string.Join(", ", lying)}");
         System.Console.WriteLine($"Inventory: {string.Join(", ", spawners.Select(s => $"{s.type} {s.ui.GetCount()}"))}");
         System.Console.WriteLine($"Pot: {string.Join(", ", pot.consumed)}");

@@ -32,15 +32,13 @@ public class JobTests
         }
     }
 
-    bool Lies(Ingredients type) => game.spawners[(int)type].transform.childCount > 1;
-
     int Count(Ingredients type) => game.spawners[(int)type].ui.GetCount();
 
     void Open() => Run("wait 15.1", "click bubble", "wait 0.1", "click bubble", "wait 0.1");
 
     void Pick(Ingredients type)
     {
-        for (int i = 0; i < 100 && !Lies(type); i++)
+        for (int i = 0; i < 100 && !game.Lies(type); i++)
         {
             Run("wait 0.1");
         }
@@ -121,9 +119,9 @@ public class JobTests
     {
         Open();
         Run("wait 1.8");
-        Assert.DoesNotContain(game.spawners, s => Lies(s.type));
+        Assert.DoesNotContain(game.spawners, s => game.Lies(s.type));
         Run("wait 2.3");
-        Assert.All(game.spawners, s => Assert.True(Lies(s.type)));
+        Assert.All(game.spawners, s => Assert.True(game.Lies(s.type)));
         Assert.All(Food.foodInstances, n => Assert.Equal(1, n));
         Assert.Equal(Ingredients.Fruitfly, game.spawners[5].transform.GetChild(1).GetComponent<Food>().type);
     }
@@ -139,10 +137,10 @@ public class JobTests
             Pick(Ingredients.Mealworm);
         }
         Run("wait 10");
-        Assert.False(Lies(Ingredients.Mealworm));
+        Assert.False(game.Lies(Ingredients.Mealworm));
         Assert.Equal(Food.maxFoodInstances, Count(Ingredients.Mealworm));
         Run("drag Mealworm", "wait 6.1");
-        Assert.True(Lies(Ingredients.Mealworm));
+        Assert.True(game.Lies(Ingredients.Mealworm));
     }
 
     [Fact]
@@ -150,7 +148,7 @@ public class JobTests
     {
         Open();
         Pick(Ingredients.Strawberry);
-        Assert.False(Lies(Ingredients.Strawberry));
+        Assert.False(game.Lies(Ingredients.Strawberry));
         Assert.Equal(1, Count(Ingredients.Strawberry));
         Pick(Ingredients.Strawberry);
         Assert.Equal(2, Count(Ingredients.Strawberry));
