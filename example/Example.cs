@@ -98,7 +98,6 @@ public class Example
         controls.timeToFlash = 1;
         controls.thunder = Make("Thunder", controls.transform).AddComponent<AudioSource>();
         bloom = new Bloom();
-        bloom.threshold.value = 1;
         var profile = new VolumeProfile();
         profile.components.Add(bloom);
         controls.gameObject.AddComponent<Volume>().sharedProfile = profile;
