@@ -6,14 +6,14 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// One test a job of the game, each through the example's scene and commands, then the rules they rest on.
+/// One test for each thing the game does, each through the example's scene and commands, then the rules they rest on.
 /// </summary>
-public class JobTests
+public class GameTests
 {
     readonly Example game;
     readonly StringWriter output = new StringWriter();
 
-    public JobTests()
+    public GameTests()
     {
         Story.i = 0;
         Food.foodInstances = new int[8];
