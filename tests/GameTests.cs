@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -57,6 +58,12 @@ public class GameTests
         Open();
         Serve(0);
     }
+
+    List<float> EachFrame(int frames, System.Func<float> read) => Enumerable.Range(0, frames).Select(_ =>
+    {
+        Run("wait 0.0167");
+        return read();
+    }).ToList();
 
     int ShownRequest() => System.Array.FindIndex(game.loop.foodBubbles, b => b.gameObject.activeInHierarchy);
 
@@ -214,11 +221,7 @@ public class GameTests
         Run("wait 1");
         Assert.Equal(1, game.bloom.threshold.value);
         Run("click bubble");
-        var thresholds = Enumerable.Range(0, 150).Select(_ =>
-        {
-            Run("wait 0.0167");
-            return game.bloom.threshold.value;
-        }).ToList();
+        var thresholds = EachFrame(150, () => game.bloom.threshold.value);
         var rise = thresholds.IndexOf(thresholds.Min());
         Assert.InRange(thresholds[0], 0.3f, 0.999f);
         Assert.All(thresholds.Take(rise), v => Assert.True(v >= 0.3f));
@@ -248,11 +251,7 @@ public class GameTests
         Run("wait 1.9");
         Assert.Equal(0, game.music.volume);
         Assert.False(game.music.isPlaying);
-        var volumes = Enumerable.Range(0, 300).Select(_ =>
-        {
-            Run("wait 0.0167");
-            return game.music.volume;
-        }).ToList();
+        var volumes = EachFrame(300, () => game.music.volume);
         Assert.True(game.music.isPlaying);
         Assert.All(volumes.Zip(volumes.Skip(1)), p => Assert.True(p.First <= p.Second));
         Assert.InRange(volumes[60], 0.01f, 0.1f);
